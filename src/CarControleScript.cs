@@ -326,8 +326,8 @@ public class CarControleScript : MonoBehaviour
 				    
 				    bodys = bodys | BodyTypes.spoiler;
 				   
-				    (gameObject.GetComponent(typeof(c)) as c).mesh=((gameObject.transform.Find("Cube3_Cube3_auv")).GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
-					(gameObject.GetComponent(typeof(c)) as c).permaVerts=((gameObject.transform.Find("Cube3_Cube3_auv")).GetComponent(typeof(MeshFilter)) as MeshFilter).mesh.vertices;
+				    (gameObject.GetComponent(typeof(MeshDeformer)) as MeshDeformer).mesh=((gameObject.transform.Find("Cube3_Cube3_auv")).GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
+					(gameObject.GetComponent(typeof(MeshDeformer)) as MeshDeformer).permaVerts=((gameObject.transform.Find("Cube3_Cube3_auv")).GetComponent(typeof(MeshFilter)) as MeshFilter).mesh.vertices;
 					
 					
 				}

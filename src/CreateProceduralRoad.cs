@@ -1369,7 +1369,7 @@ public class CreateProceduralRoad : MonoBehaviour
 				
 				temptimeleftonstage = (float)-1;
 				lastchg1 = (float)0;
-				((c)targetObj.GetComponent(typeof(c))).mesh.vertices = ((c)targetObj.GetComponent(typeof(c))).permaVerts;
+				((MeshDeformer)targetObj.GetComponent(typeof(MeshDeformer))).mesh.vertices = ((MeshDeformer)targetObj.GetComponent(typeof(MeshDeformer))).permaVerts;
 				
 				((CarControleScript)targetObj.GetComponent(typeof(CarControleScript))).EngineTorque = 200;
 				((CarControleScript)targetObj.GetComponent(typeof(CarControleScript))).elapsedTime = 0;

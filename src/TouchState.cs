@@ -1,0 +1,8 @@
+public enum TouchState
+{
+    Idle,
+    Began,
+    Stationary,
+    Moving,
+    Ended
+}
