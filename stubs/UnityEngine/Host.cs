@@ -43,6 +43,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        static readonly Dictionary<Assembly, Dictionary<FieldInfo, object>> statics = new Dictionary<Assembly, Dictionary<FieldInfo, object>>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         /// <summary>What the screen shows: the labels drawn, the enabled GUITexts' texts and the textures drawn or enabled.</summary>
@@ -83,13 +84,16 @@ namespace UnityEngine
             AudioListener.volume = 1;
             RenderSettings.skybox = new Material(Shader.Find("Skybox"));
             GUI.ResetState();
+            // As a new process would: the game's static fields get back the values they had at
+            // the first reset that saw its assembly, before any game code ran.
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies().Where(IsGame))
-                foreach (Type t in a.GetTypes().Where(t => !t.ContainsGenericParameters))
-                {
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                    t.TypeInitializer?.Invoke(null, null);
-                }
+            {
+                if (!statics.ContainsKey(a))
+                    statics[a] = a.GetTypes().Where(t => !t.ContainsGenericParameters)
+                        .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        .Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
+                foreach (KeyValuePair<FieldInfo, object> f in statics[a]) f.Key.SetValue(null, f.Value);
+            }
         }
 
         static bool IsGame(Assembly a) =>
