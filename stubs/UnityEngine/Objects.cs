@@ -18,7 +18,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => Alive(o);
         public static bool operator ==(Object a, Object b) => Alive(a) && Alive(b) ? ReferenceEquals(a, b) : Alive(a) == Alive(b);
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public override string ToString() => name;
         internal Object Copy() => (Object)MemberwiseClone();
 
         public static Object Instantiate(Object original) => Host.Clone((GameObject)original);
@@ -44,8 +43,6 @@ namespace UnityEngine
         internal bool isAsset;
         public string tag = "Untagged";
         public int layer;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] components)
         {
@@ -92,7 +89,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public Transform transform => gameObject.transform;
 
         public Component GetComponent(Type type) => gameObject.GetComponent(type);

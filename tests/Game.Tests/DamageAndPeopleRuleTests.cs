@@ -48,15 +48,18 @@ public class DamageAndPeopleRuleTests : SceneTest
     }
 
     [Fact]
-    public void Running_the_hitchhiker_over_costs_50_down_to_zero_and_a_tap_knocks_her_over()
+    public void Hitting_running_over_or_tapping_the_hitchhiker_knocks_her_over_and_running_over_costs_50_down_to_zero()
     {
         Start();
         Controls.goldCoins = 30;
         GameObject hit = Hitchhiker(6);
         Host.Step();
+        Collide(Car, hit.GetComponent<Collider>(), new Vector3(5, 0, 0), hit.transform.position);
+        Assert.False(hit.rigidbody.isKinematic);
+        Assert.False(hit.GetComponent<Animator>().enabled);
+        Assert.False(hit.GetComponent<BoxCollider>().enabled);
         hit.SendMessage("OnTriggerEnter", new GameObject("ColliderBottom", typeof(BoxCollider)).GetComponent<Collider>());
         Assert.Equal(0, Controls.goldCoins);
-        Assert.False(hit.rigidbody.isKinematic);
         Host.Step();
         Assert.Contains("OUCH! -50!!!", Host.labels);
         UnityEngine.Object.Destroy(hit);

@@ -270,9 +270,12 @@ public class JobTests : SceneTest
         Road.addHuman(car.x + 3, car.y, car.z);
         GameObject human = GameObject.Find("Human_prefab(Clone)");
         Transform part = human.transform.GetChild(1);
+        Controls.oldVelocity = new Vector3(1, 0, 0);
+        Car.GetComponent<Rigidbody>().velocity = new Vector3(9, 9, 9);
         Collide(Car, part.GetComponent<Collider>(), new Vector3(5, 0, 0), part.position - new Vector3(1, 0, 0));
         Assert.All(human.GetComponentsInChildren(typeof(Rigidbody)), r => Assert.False(((Rigidbody)r).isKinematic));
         Assert.Equal(900f, part.rigidbody.velocity.x, 2);
+        Assert.Equal(new Vector3(1, 0, 0), Car.GetComponent<Rigidbody>().velocity);
         Assert.Equal(Vector3.zero, Car.GetComponent<MeshDeformer>().mesh.vertices[7] - Car.GetComponent<MeshDeformer>().permaVerts[7]);
     }
 

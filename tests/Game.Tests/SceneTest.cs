@@ -30,7 +30,7 @@ public abstract class SceneTest
     protected static void PutCarOnSegment(int segment) =>
         Car.transform.position = (Road.vertices[segment * 4] + Road.vertices[segment * 4 + 3]) / 2 + Vector3.up;
 
-    protected static void AssertNear(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 1E-3f, expected + " != " + actual);
+    protected static void AssertNear(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 1E-3f);
 
     /// <summary>A key press releases the start lock.</summary>
     protected static void Drive()
