@@ -104,9 +104,7 @@ public class DamageAndPeopleRuleTests : SceneTest
             new WWW(url + "/add?name=rival&score=100");
             Start(url);
             CarControleScript.currStageBest = 50;
-            Controls.goldCoins = 10;
-            Road.fellDown = 1;
-            StepSeconds(0.5f);
+            EndRunWith(10);
             Assert.False(Road.nextlevelobj.GetComponent<GUIText>().enabled);
             StepSeconds(2.5f);
             Assert.DoesNotContain("\t10\n", new WWW(url + "/top").text);

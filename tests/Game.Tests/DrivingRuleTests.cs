@@ -79,10 +79,7 @@ public class DrivingRuleTests : SceneTest
     {
         Start(platform: RuntimePlatform.Android);
         Controls.goldCoins = 2;
-        Touch("BreakPedal");
-        StepSeconds(2);
-        Host.touches.Clear();
-        Host.Step();
+        HoldAndRelease("BreakPedal", 2);
         Assert.Equal(0, Controls.goldCoins);
     }
 

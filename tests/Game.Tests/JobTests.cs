@@ -72,10 +72,7 @@ public class JobTests : SceneTest
         Host.Step();
         Assert.Equal(45f, Controls.FrontLeftWheel.steerAngle);
         Controls.goldCoins = 10;
-        Touch("BreakPedal");
-        StepSeconds(1);
-        Host.touches.Clear();
-        Host.Step();
+        HoldAndRelease("BreakPedal", 1);
         Assert.Equal(7, Controls.goldCoins);
         Assert.Contains("-3", Host.labels);
     }
@@ -140,9 +137,7 @@ public class JobTests : SceneTest
         {
             new WWW(url + "/add?name=rival&score=10");
             Start(url);
-            Controls.goldCoins = 30;
-            Road.fellDown = 1;
-            StepSeconds(0.5f);
+            EndRunWith(30);
             string shown = Road.nextlevelobj.GetComponent<NextLevel>().textTime;
             Assert.Equal("New personal record!\nNew country record!\n\n\t30", shown);
             Assert.Contains(shown, Host.Shown());

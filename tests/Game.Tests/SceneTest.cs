@@ -46,6 +46,22 @@ public abstract class SceneTest
         Host.touches.Add(new Touch { position = new Vector2(r.x + r.width / 2, r.y + r.height / 2), fingerId = 1 });
     }
 
+    protected static void HoldAndRelease(string button, float seconds)
+    {
+        Touch(button);
+        StepSeconds(seconds);
+        Host.touches.Clear();
+        Host.Step();
+    }
+
+    /// <summary>Ends the run with these coins, as a fall does, and waits for the score screen.</summary>
+    protected static void EndRunWith(int coins)
+    {
+        Controls.goldCoins = coins;
+        Road.fellDown = 1;
+        StepSeconds(0.5f);
+    }
+
     protected static void Collide(GameObject target, Collider other, Vector3 relativeVelocity, Vector3 point) =>
         target.SendMessage("OnCollisionEnter", new Collision(other, relativeVelocity, point));
 
