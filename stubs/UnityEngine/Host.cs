@@ -49,7 +49,7 @@ namespace UnityEngine
         /// <summary>What the screen shows: the labels drawn, the enabled GUITexts' texts and the textures drawn or enabled.</summary>
         public static List<string> Shown()
         {
-            var shown = labels.Where(s => !string.IsNullOrWhiteSpace(s)).ToList();
+            var shown = new List<string>(labels);
             foreach (GameObject g in scene)
                 foreach (GUIElement e in g.components.OfType<GUIElement>().Where(e => e.enabled))
                     shown.Add(e is GUIText t ? t.text : "[" + ((GUITexture)e).texture?.name + "]");
@@ -60,11 +60,7 @@ namespace UnityEngine
         /// <summary>Takes the object and its children out of the scene, as an asset that Resources.Load returns under the path.</summary>
         public static void RegisterPrefab(string path, GameObject prefab)
         {
-            foreach (Transform t in prefab.transform.SelfAndDescendants())
-            {
-                t.gameObject.isAsset = true;
-                scene.Remove(t.gameObject);
-            }
+            foreach (Transform t in prefab.transform.SelfAndDescendants()) scene.Remove(t.gameObject);
             prefabs[path] = prefab;
         }
 

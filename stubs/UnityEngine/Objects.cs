@@ -40,7 +40,6 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool isAsset;
         public string tag = "Untagged";
         public int layer;
 

@@ -129,7 +129,7 @@ namespace UnityEngine
         {
             hit = new RaycastHit { distance = float.PositiveInfinity };
             Vector3 dir = direction.normalized;
-            foreach (GameObject go in Host.scene.ToArray())
+            foreach (GameObject go in Host.scene)
             {
                 if ((layerMask & (1 << go.layer)) == 0) continue;
                 foreach (Collider c in go.components.OfType<Collider>())
