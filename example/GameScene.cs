@@ -26,6 +26,10 @@ public static class GameScene
             wheels[i] = wheel.GetComponent<WheelCollider>();
         }
         Child(car, "LightHolder").transform.localPosition = new Vector3(2.2f, 0, 0);
+        GameObject bottom = Child(car, "ColliderBottom", typeof(BoxCollider));
+        bottom.layer = 8;
+        bottom.GetComponent<BoxCollider>().size = new Vector3(4, 0.1f, 2);
+        bottom.transform.localPosition = new Vector3(0, -0.6f, 0);
         var controls = car.AddComponent<CarControleScript>();
         controls.FrontLeftWheel = wheels[0];
         controls.FrontRightWheel = wheels[1];
@@ -49,6 +53,9 @@ public static class GameScene
         controls.Road = road;
         var roadScript = road.AddComponent<CreateProceduralRoad>();
         roadScript.target = car.transform;
+        // The tree that createTree shapes and createTrees copies, kept out of sight as createTree does.
+        roadScript.myTree = new GameObject("Tree", typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
+        roadScript.myTree.transform.position = new Vector3(1000, 1000, -1000);
 
         new GameObject("SaveObject").AddComponent<HSController>().serverUrl = Environment.GetEnvironmentVariable("SCORE_SERVER_URL") ?? "";
         new GameObject("Directional light", typeof(Light));

@@ -11,14 +11,15 @@ namespace UnityEngine
         public bool isKinematic, useGravity = true;
         public float mass = 1, drag, angularDrag = 0.05f;
 
-        public void AddForceAtPosition(Vector3 force, Vector3 position) => velocity += force / mass;
+        /// <summary>A force over one fixed step: the velocity changes by force x step / mass.</summary>
+        public void AddForceAtPosition(Vector3 force, Vector3 position) => velocity += force * Host.frameTime / mass;
 
-        /// <summary>Pushes away from the point, falling off to zero at the radius.</summary>
+        /// <summary>Pushes away from the point over one fixed step, falling off to zero at the radius.</summary>
         public void AddExplosionForce(float force, Vector3 position, float radius, float upwardsModifier)
         {
             Vector3 d = transform.position - position;
             float falloff = Mathf.Clamp01(1 - d.magnitude / radius);
-            velocity += d.normalized * (force * falloff / mass);
+            velocity += d.normalized * (force * falloff * Host.frameTime / mass);
         }
     }
 

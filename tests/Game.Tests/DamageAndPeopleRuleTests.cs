@@ -58,7 +58,7 @@ public class DamageAndPeopleRuleTests : SceneTest
         Assert.False(hit.rigidbody.isKinematic);
         Assert.False(hit.GetComponent<Animator>().enabled);
         Assert.False(hit.GetComponent<BoxCollider>().enabled);
-        hit.SendMessage("OnTriggerEnter", new GameObject("ColliderBottom", typeof(BoxCollider)).GetComponent<Collider>());
+        hit.SendMessage("OnTriggerEnter", GameObject.Find("ColliderBottom").GetComponent<Collider>());
         Assert.Equal(0, Controls.goldCoins);
         Host.Step();
         Assert.Contains("OUCH! -50!!!", Host.labels);

@@ -269,7 +269,7 @@ public class JobTests : SceneTest
         Car.GetComponent<Rigidbody>().velocity = new Vector3(9, 9, 9);
         Collide(Car, part.GetComponent<Collider>(), new Vector3(5, 0, 0), part.position - new Vector3(1, 0, 0));
         Assert.All(human.GetComponentsInChildren(typeof(Rigidbody)), r => Assert.False(((Rigidbody)r).isKinematic));
-        Assert.Equal(900f, part.rigidbody.velocity.x, 2);
+        Assert.Equal(18f, part.rigidbody.velocity.x, 2);
         Assert.Equal(new Vector3(1, 0, 0), Car.GetComponent<Rigidbody>().velocity);
         Assert.Equal(Vector3.zero, Car.GetComponent<MeshDeformer>().mesh.vertices[7] - Car.GetComponent<MeshDeformer>().permaVerts[7]);
     }
@@ -321,10 +321,10 @@ public class JobTests : SceneTest
         Assert.Equal(8500f, Controls.FrontRightWheel.suspensionSpring.spring);
         Assert.Equal(5500f, Controls.BackLeftWheel.suspensionSpring.spring);
         Assert.Equal(50f, Controls.BackLeftWheel.suspensionSpring.damper);
-        Controls.FrontLeftWheel.travel = 0.2f;
+        Controls.FrontLeftWheel.travel = 0.1f;
         Controls.FrontRightWheel.grounded = false;
         Host.Step();
-        Assert.Equal(4000f / 1500, Vector3.Dot(Car.GetComponent<Rigidbody>().velocity, Car.transform.up), 3);
+        Assert.Equal(0.06f, Vector3.Dot(Car.GetComponent<Rigidbody>().velocity, Car.transform.up), 3);
         Controls.BackLeftWheel.rpm = Controls.BackRightWheel.rpm = 1000;
         Controls.EngineRPM = 7000;
         Controls.ShiftGears();
@@ -359,8 +359,7 @@ public class JobTests : SceneTest
     public void Trees_are_made_two_sided_and_placed_on_the_newest_terrain_slot()
     {
         Start();
-        var tree = new GameObject("Tree", typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
-        Road.myTree = tree;
+        GameObject tree = Road.myTree;
         Road.createTree();
         Road.createTrees();
         Assert.Equal(16, tree.GetComponent<MeshFilter>().mesh.vertices.Length);
