@@ -61,7 +61,7 @@ public class CarCameraScript : MonoBehaviour {
 		currentRotationAngle = Mathf.LerpAngle (currentRotationAngle, wantedRotationAngle, rotationDamping * Time.deltaTime);
 		 
 		// Damp the height
-		currentHeight = Mathf.LerpAngle (currentHeight, wantedHeight, heightDamping * Time.deltaTime);
+		currentHeight = Mathf.Lerp (currentHeight, wantedHeight, heightDamping * Time.deltaTime);
 		// Convert the angle into a rotation
 		Quaternion currentRotation = Quaternion.Euler (0, currentRotationAngle, 0);
 		 
@@ -76,7 +76,7 @@ public class CarCameraScript : MonoBehaviour {
 		Vector3 temp = RoadScript.vertices[returnValueOfClosestPoint*4];
 		// If the camera would sink more than 3 units below that vertex, it keeps the last accepted
 		// height; prevHeight changes only when a height is accepted.
-		if(transform.position.y < temp.y-3f)
+		if(currentHeight < temp.y-3f)
 		{
 			transform.position = new Vector3(transform.position.x, prevHeight, transform.position.z);
 		}else{

@@ -298,7 +298,7 @@ public class CarControleScript : MonoBehaviour
  		tires = (TireTypes)tiretype;
  		Transform[] allChildren = GetComponentsInChildren<Transform>();
 		foreach (Transform child in allChildren) {
-			if(child.transform.name=="Rengas")
+			if(child.transform.name=="Rengas" && (tires & TireTypes.widetires) != 0)
 			{
 				Mesh newMesh;
 				newMesh = Resources.Load("WheelProps/WideTire",typeof(Mesh)) as Mesh;		
@@ -476,13 +476,14 @@ public class CarControleScript : MonoBehaviour
 			EngineRPM=0;
 		 
  
+		float gasFactor = 1;
 		if(amountofGas<0){
 			if(transform.InverseTransformDirection(rigidbody.velocity).x>0)
 			{
 				if(isTouchDevice)
 					amountofGas = -5; 
 				else
-					amountofGas *=5; 
+					gasFactor = 5; 
 			}else
 			{
 				
@@ -492,8 +493,8 @@ public class CarControleScript : MonoBehaviour
 				
 			}
 		}
- 		BackLeftWheel.motorTorque = EngineTorque *1f * DifferentialRatio*amountofGas*100;
-		BackRightWheel.motorTorque = EngineTorque*1f * DifferentialRatio*amountofGas*100;
+ 		BackLeftWheel.motorTorque = EngineTorque *1f * DifferentialRatio*amountofGas*gasFactor*100;
+		BackRightWheel.motorTorque = EngineTorque*1f * DifferentialRatio*amountofGas*gasFactor*100;
 		
 		
 		WheelHit hit;
@@ -1087,7 +1088,7 @@ public class CarControleScript : MonoBehaviour
 		
 		if(Input.GetButton("Jump"))
 			handbrake=true;
-		else
+		else if(isTouchDevice || startinglock==0)
 			handbrake=false;
 		
 		

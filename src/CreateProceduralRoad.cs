@@ -421,7 +421,7 @@ public class CreateProceduralRoad : MonoBehaviour
 			dirv1 = l1;
 			dirv2 = l2;
 			
-			if (i == 3)
+			if (i == 3 && (RGLevels.eventroadsInserted-1) % 2== 0)
 				StartPositionforPlayer.y = StartPositionforPlayer.y + 3.0f;
 			
 			// startpos is zero only at the start of a run. The player is placed once, then locked
@@ -971,8 +971,9 @@ public class CreateProceduralRoad : MonoBehaviour
 				}
 				else if (terrainsCreated > 0) {
 					// Row 0 of every patch after the first reuses the last row saved from the
-					// previous patch, so the terrain has no seam where the two slots meet.
-					first = leftsidestart[j];
+					// previous patch, so the terrain has no seam where the two slots meet. first is
+					// stored in the next column, so it takes that column's saved point.
+					first = leftsidestart[Mathf.Min(j+1, TERRAIN_WIDTH-1)];
 				}
 				else
 				{
@@ -1054,7 +1055,7 @@ public class CreateProceduralRoad : MonoBehaviour
 				}
 				else if (terrainsCreated > 0) 
 				{
-					first = rightsidestart[j];
+					first = rightsidestart[Mathf.Min(j+1, TERRAIN_WIDTH-1)];
 				}
 				else
 				{

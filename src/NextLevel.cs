@@ -74,11 +74,11 @@ public class NextLevel : MonoBehaviour
                 if (AdColony.IsVideoAvailable("YOUR_ADCOLONY_ZONE_ID")) {
                     Debug.Log("Play AdColony Video");
                     AdColony.ShowVideoAd("YOUR_ADCOLONY_ZONE_ID");
+
+                    ((CarControleScript)carscript.GetComponent(typeof(CarControleScript))).goldCoins = (((CarControleScript)carscript.GetComponent(typeof(CarControleScript))).goldCoins) + 10;
                 } else {
                     Debug.Log("Video Not Available");
                 }
-
-                ((CarControleScript)carscript.GetComponent(typeof(CarControleScript))).goldCoins = (((CarControleScript)carscript.GetComponent(typeof(CarControleScript))).goldCoins) + 10;
             }
         }
     }

@@ -35,6 +35,12 @@ public class JobTests : SceneTest
         Assert.Equal(2, Road.RGLevels.eventroadsInserted);
         Assert.NotEqual(Vector3.zero, Road.vertices[31 * 4 + 1]);
         Assert.True(stray == null);
+        // The new slot's first terrain row, left and right, is the first slot's closing row.
+        for (int j = 0; j < 8; j++)
+        {
+            Assert.Equal(Road.terrainvertices[16 * 8 + j], Road.terrainvertices[272 + j]);
+            Assert.Equal(Road.terrainvertices[136 + 16 * 8 + j], Road.terrainvertices[272 + 136 + j]);
+        }
     }
 
     [Fact]
@@ -55,6 +61,15 @@ public class JobTests : SceneTest
         Host.buttons.Add("Jump");
         Host.Step(2);
         Assert.Equal(35000f, Controls.BackLeftWheel.brakeTorque);
+        // Reversing while rolling forward gives five times the reverse torque, however many
+        // physics steps one frame has.
+        Host.buttons.Clear();
+        Host.axes["Vertical"] = -1;
+        Host.Step(2);
+        Car.GetComponent<Rigidbody>().velocity = Car.transform.right * 5;
+        Controls.FixedUpdate();
+        Controls.FixedUpdate();
+        Assert.Equal(200 * 3.21f * -5 * 100, Controls.BackLeftWheel.motorTorque, 1);
     }
 
     [Fact]
@@ -231,12 +246,16 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void The_more_coins_button_on_the_score_screen_adds_ten()
+    public void The_more_coins_button_on_the_score_screen_adds_ten_only_when_a_video_is_shown()
     {
         Start();
         GameObject.Find("ScoreTexture").GetComponent<GUITexture>().enabled = true;
         Controls.goldCoins = 5;
         Host.mousePosition = new Vector3(553, 400, 0);
+        Host.mouseDown = true;
+        Host.Step();
+        Assert.Equal(5, Controls.goldCoins);
+        AdColony.videoAvailable = true;
         Host.mouseDown = true;
         Host.Step();
         Assert.Equal(15, Controls.goldCoins);
@@ -300,6 +319,8 @@ public class JobTests : SceneTest
     public void Tires_body_and_paint_can_be_changed()
     {
         Start();
+        Controls.UpdateTires(1);
+        Assert.All(Car.transform.GetComponentsInChildren<MeshFilter>().Where(f => f.name == "Rengas"), f => Assert.NotEqual("WideTire", f.mesh?.name));
         Controls.UpdateTires(4);
         Assert.All(Car.transform.GetComponentsInChildren<MeshFilter>().Where(f => f.name == "Rengas"), f => Assert.Equal("WideTire", f.mesh.name));
         Controls.UpdateBody(1);

@@ -68,7 +68,7 @@ public class RoadRuleTests : SceneTest
         StepSeconds(1);
         Transform camera = GameObject.Find("Main Camera").transform;
         float height = camera.position.y;
-        Car.transform.position -= new Vector3(0, 20, 0);
+        camera.position -= new Vector3(0, 20, 0);
         Host.Step();
         Assert.Equal(height, camera.position.y);
     }
