@@ -38,8 +38,8 @@ public class JobTests : SceneTest
         // The new slot's first terrain row, left and right, is the first slot's closing row.
         for (int j = 0; j < 8; j++)
         {
-            Assert.Equal(Road.terrainvertices[16 * 8 + j], Road.terrainvertices[272 + j]);
-            Assert.Equal(Road.terrainvertices[136 + 16 * 8 + j], Road.terrainvertices[272 + 136 + j]);
+            Assert.Equal(Road.terrainvertices[16 * 8 + j], Road.terrainvertices[2 * 17 * 8 + j]);
+            Assert.Equal(Road.terrainvertices[17 * 8 + 16 * 8 + j], Road.terrainvertices[2 * 17 * 8 + 17 * 8 + j]);
         }
     }
 
