@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -47,7 +46,7 @@ public class SoundOnOffScript : MonoBehaviour
         SoundOffTexture = (Texture) (Resources.Load("sounds off"));
         // Defaults to 1, so the first run has sound on. Only 0 means off.
         soundson = PlayerPrefs.GetInt("sounds", 1);
-        Debug.Log(RuntimeServices.op_Addition("soundson:", soundson));
+        Debug.Log("soundson:" + soundson);
         if (soundson == 0) {
             guiTexture.texture = SoundOffTexture;
             AudioListener.volume = (float) 0;

@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -131,7 +130,7 @@ public class TextScript : MonoBehaviour
             var pos = ccs.calcPosition();
             // A position of 0 hides the rank line.
             if (pos != 0) {
-                DrawOutline(rect1, RuntimeServices.op_Addition("Global position: #", pos), ScoreSkin.label, Color.black, Color.yellow, 3f);
+                DrawOutline(rect1, "Global position: #" + pos, ScoreSkin.label, Color.black, Color.yellow, 3f);
             }
 
             prevpos = pos;

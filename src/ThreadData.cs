@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang;
 
 /// <summary>
 /// Holds a start, an end and an index i, stored exactly as given without checks.
