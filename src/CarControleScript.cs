@@ -469,7 +469,7 @@ public class CarControleScript : MonoBehaviour
 		
 		
  	
- 		EngineRPM = Mathf.Abs((BackLeftWheel.rpm + BackRightWheel.rpm)/2f)*1f * DifferentialRatio;
+ 		EngineRPM = Mathf.Abs((BackLeftWheel.rpm + BackRightWheel.rpm)/2f) * DifferentialRatio;
 		if(EngineRPM>10000)
 			EngineRPM=10000;
 		if(EngineRPM<0)
@@ -493,8 +493,8 @@ public class CarControleScript : MonoBehaviour
 				
 			}
 		}
- 		BackLeftWheel.motorTorque = EngineTorque *1f * DifferentialRatio*amountofGas*gasFactor*100;
-		BackRightWheel.motorTorque = EngineTorque*1f * DifferentialRatio*amountofGas*gasFactor*100;
+ 		BackLeftWheel.motorTorque = EngineTorque * DifferentialRatio*amountofGas*gasFactor*100;
+		BackRightWheel.motorTorque = EngineTorque * DifferentialRatio*amountofGas*gasFactor*100;
 		
 		
 		WheelHit hit;
@@ -740,7 +740,7 @@ public class CarControleScript : MonoBehaviour
 		
 	 
 		
-		rotmomentumy = GetAxisH *1f;
+		rotmomentumy = GetAxisH;
  		
  		var currSpeedaMS = rigidbody.velocity.magnitude/hSliderValue3;
  		

@@ -227,7 +227,7 @@ public class CreateProceduralRoad : MonoBehaviour
 		GameObject u = (GameObject)Instantiate(Resources.Load ("FallingRock_prefab"));
 		u.transform.position = new Vector3(x,y,z);
 		u.tag = "rock";	
-		float h = Random.value*1f+1;
+		float h = Random.value+1;
 		u.transform.localScale =  new Vector3(h,h,h);
 		u.transform.eulerAngles = new Vector3(Random.value*360,Random.value*360,Random.value*360);
 	}
@@ -321,8 +321,8 @@ public class CreateProceduralRoad : MonoBehaviour
 			// lengthofRoad/80 is 0.5. With n patches inserted, wad = (0.3125n + 50)·10, which is
 			// already 500 at n = 0 and is clamped to 40. hod = (0.125n + 1)·10 reaches its cap of
 			// 16 once n is 5 or more.
-			float wad = ((float)(RGLevels.eventroadsInserted)/4f*2.5f*(lengthofRoad/80f) + 20.0f*(lengthofRoad/80f)*5);
-			float hod = ((float)(RGLevels.eventroadsInserted)/4f*(lengthofRoad/80f) + 2.0f*(lengthofRoad/80f));
+			float wad = (RGLevels.eventroadsInserted/4f*2.5f*(lengthofRoad/80f) + 20.0f*(lengthofRoad/80f)*5);
+			float hod = (RGLevels.eventroadsInserted/4f*(lengthofRoad/80f) + 2.0f*(lengthofRoad/80f));
 			
 			wad *= 10;
 			hod *= 10;
@@ -1282,14 +1282,14 @@ public class CreateProceduralRoad : MonoBehaviour
 		float realTimeElapsed = 0;
 		(nextlevelobj.GetComponent(typeof(GUIText)) as GUIText).enabled = false;
 		int persrecord = 0;
-		if (((CarControleScript)((Transform)target).GetComponent(typeof(CarControleScript))).goldCoins > CarControleScript.currStageBest)
+		if (((CarControleScript)target.GetComponent(typeof(CarControleScript))).goldCoins > CarControleScript.currStageBest)
 		{
 			persrecord = 1;
 			Debug.Log("personal record");
-			PlayerPrefs.SetInt("Coins",((CarControleScript)((Transform)target).GetComponent(typeof(CarControleScript))).goldCoins);
+			PlayerPrefs.SetInt("Coins",((CarControleScript)target.GetComponent(typeof(CarControleScript))).goldCoins);
 			((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime = "New personal record!\n";
 			if (updateState == 0) updateState = 1;
-			((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime = ((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime+"\n\n\t"+((CarControleScript)((Transform)target).GetComponent(typeof(CarControleScript))).goldCoins;
+			((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime = ((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime+"\n\n\t"+((CarControleScript)target.GetComponent(typeof(CarControleScript))).goldCoins;
 			(nextleveltext.GetComponent(typeof(GUITexture)) as GUITexture).enabled = true;
 			(nextlevelobj.GetComponent(typeof(GUIText)) as GUIText).enabled = true;
 		}
@@ -1299,15 +1299,15 @@ public class CreateProceduralRoad : MonoBehaviour
 		yield return StartCoroutine(((HSController)saveObject.GetComponent(typeof(HSController))).checkScores());
 		Debug.Log("updatescore2");
 		Debug.Log("score:"+((HSController)saveObject.GetComponent(typeof(HSController))).fetchedScore);
-		if (((CarControleScript)((Transform)target).GetComponent(typeof(CarControleScript))).goldCoins > ((HSController)saveObject.GetComponent(typeof(HSController))).fetchedScore && ((HSController)saveObject.GetComponent(typeof(HSController))).fetchedScore != -1)
+		if (((CarControleScript)target.GetComponent(typeof(CarControleScript))).goldCoins > ((HSController)saveObject.GetComponent(typeof(HSController))).fetchedScore && ((HSController)saveObject.GetComponent(typeof(HSController))).fetchedScore != -1)
 		{
 			if (persrecord == 0) {
 			((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime = ((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime+"New country record!\n";
-			((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime = ((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime+"\n\n\t"+((CarControleScript)((Transform)target).GetComponent(typeof(CarControleScript))).goldCoins;
+			((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime = ((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime+"\n\n\t"+((CarControleScript)target.GetComponent(typeof(CarControleScript))).goldCoins;
 			}
 		if (persrecord == 1) {
 			((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime = "New personal record!\nNew country record!\n";
-			((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime = ((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime+"\n\t"+((CarControleScript)((Transform)target).GetComponent(typeof(CarControleScript))).goldCoins;
+			((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime = ((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime+"\n\t"+((CarControleScript)target.GetComponent(typeof(CarControleScript))).goldCoins;
 		}
 		((GUITexture)nextleveltext.GetComponent(typeof(GUITexture))).enabled = true;
 		((GUIText)nextlevelobj.GetComponent(typeof(GUIText))).enabled = true;
@@ -1317,25 +1317,25 @@ public class CreateProceduralRoad : MonoBehaviour
 		// Real time is used because Update has set Time.timeScale to 0.
 		realTimeElapsed = Time.realtimeSinceStartup + 2; // show score for 2 sec
 		Debug.Log("this is for 2sec:"+((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime);
-		if (((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime != "\n\t"+((CarControleScript)((Transform)target).GetComponent(typeof(CarControleScript))).goldCoins)
+		if (((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime != "\n\t"+((CarControleScript)target.GetComponent(typeof(CarControleScript))).goldCoins)
 		while (Time.realtimeSinceStartup < realTimeElapsed)
         {    
         	yield return null; 
         }
-		Debug.Log("gc:"+((CarControleScript)((Transform)target).GetComponent(typeof(CarControleScript))).goldCoins+" csb:"+CarControleScript.currStageBest);
-		if (((CarControleScript)((Transform)target).GetComponent(typeof(CarControleScript))).goldCoins > CarControleScript.currStageBest) PlayerPrefs.SetInt("Coins",((CarControleScript)((Transform)target).GetComponent(typeof(CarControleScript))).goldCoins);
+		Debug.Log("gc:"+((CarControleScript)target.GetComponent(typeof(CarControleScript))).goldCoins+" csb:"+CarControleScript.currStageBest);
+		if (((CarControleScript)target.GetComponent(typeof(CarControleScript))).goldCoins > CarControleScript.currStageBest) PlayerPrefs.SetInt("Coins",((CarControleScript)target.GetComponent(typeof(CarControleScript))).goldCoins);
 		
 		Debug.Log("this is writen:"+((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime);
 		// Only runs with more than 25 coins are posted.
-		if (((CarControleScript)((Transform)target).GetComponent(typeof(CarControleScript))).goldCoins > 25) {
+		if (((CarControleScript)target.GetComponent(typeof(CarControleScript))).goldCoins > 25) {
 		Debug.Log("We are saving score to MYSQL!");
-		StartCoroutine(((HSController)saveObject.GetComponent(typeof(HSController))).postScore("fentalia",""+((CarControleScript)((Transform)target).GetComponent(typeof(CarControleScript))).goldCoins));
+		StartCoroutine(((HSController)saveObject.GetComponent(typeof(HSController))).postScore("fentalia",""+((CarControleScript)target.GetComponent(typeof(CarControleScript))).goldCoins));
 		}
         
 		(nextlevelobj.GetComponent(typeof(GUIText)) as GUIText).enabled = false;
 		((NextLevel)nextlevelobj.GetComponent(typeof(NextLevel))).textTime = "";
 		(nextleveltext.GetComponent(typeof(GUITexture)) as GUITexture).enabled = false;
-		((CarControleScript)((Transform)target).GetComponent(typeof(CarControleScript))).goldCoins = 0;
+		((CarControleScript)target.GetComponent(typeof(CarControleScript))).goldCoins = 0;
 		updateState = 3;
 	}
 
@@ -1368,8 +1368,8 @@ public class CreateProceduralRoad : MonoBehaviour
 				if (updateState == 3)
 				{
 				
-				temptimeleftonstage = (float)-1;
-				lastchg1 = (float)0;
+				temptimeleftonstage = -1;
+				lastchg1 = 0;
 				((MeshDeformer)targetObj.GetComponent(typeof(MeshDeformer))).mesh.vertices = ((MeshDeformer)targetObj.GetComponent(typeof(MeshDeformer))).permaVerts;
 				
 				((CarControleScript)targetObj.GetComponent(typeof(CarControleScript))).EngineTorque = 200;
@@ -1390,7 +1390,7 @@ public class CreateProceduralRoad : MonoBehaviour
 				finished = 0;
 				CarControleScript.timerTest = 0;
 				fellDown = et;
-				((CarControleScript)((Transform)target).GetComponent(typeof(CarControleScript))).carDamage = 0;
+				((CarControleScript)target.GetComponent(typeof(CarControleScript))).carDamage = 0;
 				Time.timeScale = 1;
 				startedforPause = 0;
 				ROAD_WIDTH = 15.0f;
@@ -1467,8 +1467,8 @@ public class CreateProceduralRoad : MonoBehaviour
 					insertend = -1;
 					
 					startpos = Vector3.zero;
-					((Rigidbody)((Transform)target).rigidbody).velocity = Vector3.zero;
-					((Rigidbody)((Transform)target).rigidbody).angularVelocity = Vector3.zero;
+					target.rigidbody.velocity = Vector3.zero;
+					target.rigidbody.angularVelocity = Vector3.zero;
 			
 					endofleftRoad = Vector3.zero;
 					endofrightRoad = Vector3.zero;

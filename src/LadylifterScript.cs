@@ -34,19 +34,19 @@ public class LadylifterScript : MonoBehaviour
                         Destroy(gameObject);
                         Time.timeScale = 1f;
                         ScoreFlash.Instance.PushLocal("Hitchhiker ride +25");
-                        ((CarControleScript)(targetObj.GetComponent(typeof(CarControleScript)))).goldCoins = (((CarControleScript)(targetObj.GetComponent(typeof(CarControleScript)))).goldCoins) + 25;
+                        targetObj.GetComponent<CarControleScript>().goldCoins += 25;
                         return;
                     } else {
                         if (gameObject.rigidbody.isKinematic == (ah)) {
                             var boxCollider1 = gameObject.GetComponent("BoxCollider") as BoxCollider;
                             boxCollider1.enabled = false;
-                            Time.timeScale = ((float) 0);
+                            Time.timeScale = 0;
                             var animator2 = gameObject.GetComponent("Animator") as Animator;
                             animator2.SetInteger("Walking", 1);
                             // Time.deltaTime is zero while timeScale is 0, so the step uses real
                             // seconds since prevTime. The result is 1 unit per real second toward
                             // the car.
-                            transform.position = Vector3.MoveTowards(transform.position, targetObj.transform.position, (1f) * (((Time.realtimeSinceStartup) - prevTime)));
+                            transform.position = Vector3.MoveTowards(transform.position, targetObj.transform.position, Time.realtimeSinceStartup - prevTime);
                         }
                     }
                 }
@@ -78,14 +78,14 @@ public class LadylifterScript : MonoBehaviour
         if ((gameObject.transform.name) == "Mia_B_Body_Mid_Geo") {
             var layerMask = 1024;
             layerMask = ~layerMask;
-            if (!(Physics.Raycast(new Vector3(transform.position.x, transform.position.y + 3, transform.position.z), Vector3.down, ((float) 50), layerMask))) {
+            if (!(Physics.Raycast(new Vector3(transform.position.x, transform.position.y + 3, transform.position.z), Vector3.down, 50, layerMask))) {
                 Destroy(transform.parent.gameObject);
             }
 
             // Whenever vertical speed exceeds 5 in either direction, it is zeroed and horizontal
             // motion is kept.
             if (!(Mathf.Abs(transform.parent.rigidbody.velocity.y) <= 5)) {
-                var v = transform.parent.rigidbody.velocity; v.y = ((float) 0);
+                var v = transform.parent.rigidbody.velocity; v.y = 0;
                 transform.parent.rigidbody.velocity = v;
             }
         }
@@ -100,10 +100,10 @@ public class LadylifterScript : MonoBehaviour
             boxCollider1.enabled = false;
             var animator1 = gameObject.transform.gameObject.GetComponent("Animator") as Animator;
             animator1.enabled = false;
-            ((CarControleScript)(targetObj.GetComponent(typeof(CarControleScript)))).goldCoins = (((CarControleScript)(targetObj.GetComponent(typeof(CarControleScript)))).goldCoins) - 50;
+            targetObj.GetComponent<CarControleScript>().goldCoins -= 50;
             // Coins never go below zero; for example, 30 coins minus 50 becomes 0.
-            if (((CarControleScript)(targetObj.GetComponent(typeof(CarControleScript)))).goldCoins < 0) {
-                ((CarControleScript)(targetObj.GetComponent(typeof(CarControleScript)))).goldCoins = 0;
+            if (targetObj.GetComponent<CarControleScript>().goldCoins < 0) {
+                targetObj.GetComponent<CarControleScript>().goldCoins = 0;
             }
 
             ScoreFlash.Instance.PushLocal("OUCH! -50!!!");

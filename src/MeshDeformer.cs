@@ -85,7 +85,7 @@ public class MeshDeformer : MonoBehaviour
                                         // per vertex per contact. Each add is 0.3*5 = 1.5 before
                                         // the int cast truncates the sum.
                                         if (this.hitamountprevHitCollider < 75)
-                                            ((CarControleScript)playerTransform.GetComponent(typeof(CarControleScript))).carDamage = (int)(((CarControleScript)playerTransform.GetComponent(typeof(CarControleScript))).carDamage + diritnormal.magnitude * 5);
+                                            playerTransform.GetComponent<CarControleScript>().carDamage = (int)(playerTransform.GetComponent<CarControleScript>().carDamage + diritnormal.magnitude * 5);
                                         // The counter tracks clamp events from the same collider
                                         // in a row. After 75, that collider adds no more damage
                                         // until a different collider clamps a vertex.
@@ -181,8 +181,8 @@ public class MeshDeformer : MonoBehaviour
 
     public virtual void Main()
     {
-        this.mesh = ((MeshFilter)((Component)this.transform.Find("Cube3_Cube3_auv")).GetComponent(typeof(MeshFilter))).mesh;
-        if(!(bool)(MeshCollider)this.GetComponent(typeof(MeshCollider))) this.updateCollider = false;
+        this.mesh = ((MeshFilter)this.transform.Find("Cube3_Cube3_auv").GetComponent(typeof(MeshFilter))).mesh;
+        if(!this.GetComponent(typeof(MeshCollider))) this.updateCollider = false;
         // permaVerts holds a separate copy, so it keeps the rest shape while the mesh is deformed.
         this.permaVerts = ((MeshFilter)this.transform.Find("Cube3_Cube3_auv").GetComponent(typeof(MeshFilter))).mesh.vertices;
         this.playerTransform = GameObject.Find("datsun_no_bg").transform;

@@ -35,7 +35,7 @@ public class NextLevel : MonoBehaviour
         ResizeGUITexture((Screen.width / virtualWidth) * 2f, (Screen.width / virtualWidth) * 2f);
         // The font scales with screen width against the 1107 px virtual width; for example, 20 at
         // 2214 px becomes 40.
-        guiText.fontSize = Mathf.RoundToInt((guiText.fontSize * Screen.width) / (virtualWidth * 1f));
+        guiText.fontSize = Mathf.RoundToInt((guiText.fontSize * Screen.width) / virtualWidth);
         if ((gameObject.name) == "ScoreTexture") {
             textureButton = (Texture) Resources.Load("menu add more score");
             mytexture = (GUITexture) (gameObject.GetComponent(typeof(GUITexture)));
@@ -60,7 +60,7 @@ public class NextLevel : MonoBehaviour
 
     public virtual void OnGUI()
     {
-        ((GUIText)GetComponent(typeof(GUIText))).text = textTime;
+        guiText.text = textTime;
         // mytexture is only assigned for ScoreTexture. The name test must stay first so the &&
         // skips the access on other objects.
         if ((gameObject.name) == "ScoreTexture" && mytexture.enabled) {
@@ -74,7 +74,7 @@ public class NextLevel : MonoBehaviour
                     Debug.Log("Play AdColony Video");
                     AdColony.ShowVideoAd("YOUR_ADCOLONY_ZONE_ID");
 
-                    ((CarControleScript)carscript.GetComponent(typeof(CarControleScript))).goldCoins = (((CarControleScript)carscript.GetComponent(typeof(CarControleScript))).goldCoins) + 10;
+                    carscript.goldCoins += 10;
                 } else {
                     Debug.Log("Video Not Available");
                 }

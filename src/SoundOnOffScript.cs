@@ -49,10 +49,10 @@ public class SoundOnOffScript : MonoBehaviour
         Debug.Log("soundson:" + soundson);
         if (soundson == 0) {
             guiTexture.texture = SoundOffTexture;
-            AudioListener.volume = (float) 0;
+            AudioListener.volume = 0;
         } else {
             guiTexture.texture = SoundOnTexture;
-            AudioListener.volume = (float) 1;
+            AudioListener.volume = 1;
         }
 
         button = btn;
@@ -90,13 +90,13 @@ public class SoundOnOffScript : MonoBehaviour
             Debug.Log("pressing soundsoff!");
             guiTexture.texture = SoundOffTexture;
             soundson = 0;
-            AudioListener.volume = (float) 0;
+            AudioListener.volume = 0;
             PlayerPrefs.SetInt("sounds", 0);
         } else {
             Debug.Log("pressing soundsoONONO!");
             guiTexture.texture = SoundOnTexture;
             soundson = 1;
-            AudioListener.volume = (float) 1;
+            AudioListener.volume = 1;
             PlayerPrefs.SetInt("sounds", 1);
         }
     }

@@ -58,9 +58,9 @@ public class TextScript : MonoBehaviour
         road = (GameObject.Find("RoadHolder")).transform;
         ccs = (CarControleScript) (playerTransform.GetComponent(typeof(CarControleScript)));
         ResizeGUITexture(Screen.width / virtualWidth, Screen.width / virtualWidth);
-        guiText.fontSize = Mathf.RoundToInt((guiText.fontSize * Screen.width) / (virtualWidth * 1f));
+        guiText.fontSize = Mathf.RoundToInt((guiText.fontSize * Screen.width) / virtualWidth);
         ScoreSkin = (GUISkin) (Resources.Load("Score GUI Skin"));
-        myFontSize = Mathf.RoundToInt((ScoreSkin.label.fontSize * Screen.width) / (virtualWidth * 1f));
+        myFontSize = Mathf.RoundToInt((ScoreSkin.label.fontSize * Screen.width) / virtualWidth);
     }
 
     public virtual void ResizeGUITexture(float widthScale, float heightScale)
@@ -124,7 +124,7 @@ public class TextScript : MonoBehaviour
             rect1.y = sizeanth - rect1.y - rect1.height;
             rect1.width = 450;
             rect1.height = 200;
-            DrawOutline(rect1, ((CarControleScript) (playerTransform.GetComponent(typeof(CarControleScript)))).goldCoins.ToString(), ScoreSkin.label, Color.black, Color.yellow, 3f);
+            DrawOutline(rect1, ccs.goldCoins.ToString(), ScoreSkin.label, Color.black, Color.yellow, 3f);
             GUI.skin.label.fontSize = (int) (myFontSize / 2.5f);
             rect1.y = rect1.y - (35 * (Screen.width / virtualWidth));
             var pos = ccs.calcPosition();
@@ -143,7 +143,7 @@ public class TextScript : MonoBehaviour
             rect.width = 300;
             rect.height = 200;
             // Damage back at 0 resets the banner growth for the next crash.
-            if (((CarControleScript) (playerTransform.GetComponent(typeof(CarControleScript)))).carDamage == 0) {
+            if (ccs.carDamage == 0) {
                 enlargeFactor = 1f;
                 sinceStartup = 0;
             }
@@ -151,7 +151,7 @@ public class TextScript : MonoBehaviour
             // From damage 400 up, the factor grows by real elapsed seconds, so it still grows when
             // timeScale is 0. A sinceStartup of 0 means timing has not begun. The factor is capped
             // at 1.5.
-            if (((CarControleScript) (playerTransform.GetComponent(typeof(CarControleScript)))).carDamage >= 400) {
+            if (ccs.carDamage >= 400) {
                 if (sinceStartup == 0) {
                     sinceStartup = Time.realtimeSinceStartup;
                 }
@@ -165,10 +165,10 @@ public class TextScript : MonoBehaviour
 
             // Bar sizes are 128x44 and banner sizes 512x128 virtual pixels, scaled by width and
             // the factor. At 2214 px width and factor 1.5 the bar is 384x132.
-            var lengthInPixels = ((((Screen.width * 1f) / (virtualWidth * 1f)) * 128f) * 1f) * enlargeFactor;
-            var hInPixels = 1f * (((((Screen.width * 1f) / (virtualWidth * 1f)) * 44f) * 1f) * enlargeFactor);
-            var crashWidth = ((((Screen.width * 1f) / (virtualWidth * 1f)) * 512f) * 1f) * enlargeFactor;
-            var crashHeight = ((((Screen.width * 1f) / (virtualWidth * 1f)) * 128f) * 1f) * enlargeFactor;
+            var lengthInPixels = Screen.width / virtualWidth * 128f * enlargeFactor;
+            var hInPixels = Screen.width / virtualWidth * 44f * enlargeFactor;
+            var crashWidth = Screen.width / virtualWidth * 512f * enlargeFactor;
+            var crashHeight = Screen.width / virtualWidth * 128f * enlargeFactor;
             rect.width = 300 * enlargeFactor;
             rect.height = 200 * enlargeFactor;
             GUI.skin.label.fontSize = (int) (myFontSize * 0.5f);
@@ -184,7 +184,7 @@ public class TextScript : MonoBehaviour
             GUI.DrawTexture(new Rect(0, 0, lengthInPixels, hInPixels), FGTexture, ScaleMode.StretchToFill);
             GUI.EndGroup();
             GUI.EndGroup();
-            if (((CarControleScript) (playerTransform.GetComponent(typeof(CarControleScript)))).carDamage >= 400) {
+            if (ccs.carDamage >= 400) {
                 rect = new Rect(0, 0, Screen.width, Screen.height);
                 GUI.BeginGroup(rect);
                 {
@@ -204,7 +204,7 @@ public class TextScript : MonoBehaviour
     public virtual void Update()
     {
         // Damage 400 fills the bar.
-        barDisplay = (((CarControleScript) (playerTransform.GetComponent(typeof(CarControleScript)))).carDamage * 1f) / 400f;
+        barDisplay = ccs.carDamage / 400f;
         GUI.backgroundColor = Color.white;
         if ((gameObject.name) == "ShowCoins") {
             // The GUIText holds only spaces; its screen rect still anchors the drawing in OnGUI.
@@ -215,6 +215,6 @@ public class TextScript : MonoBehaviour
             textTime = " ";
         }
 
-        ((GUIText)GetComponent(typeof(GUIText))).text = textTime;
+        guiText.text = textTime;
     }
 }

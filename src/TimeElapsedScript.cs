@@ -33,7 +33,7 @@ public class TimeElapsedScript : MonoBehaviour {
 	
 	// Skin font size scaled to screen width and reduced to 60%. Example: size 40 on a 2214-wide
 	// screen gives 40*2*0.6 = 48.
-	myFontSize = Mathf.RoundToInt( ScoreSkin.label.fontSize * Screen.width / (virtualWidth*1.0f) * 0.6f);
+	myFontSize = Mathf.RoundToInt( ScoreSkin.label.fontSize * Screen.width / virtualWidth * 0.6f);
   }
 
   /// <summary>
