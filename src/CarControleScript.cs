@@ -562,10 +562,9 @@ public class CarControleScript : MonoBehaviour
 						
 					}
 						
-						var testtemp = 0f;
 						
 											
-						testtemp = Mathf.Abs(bonusrotation);
+						var testtemp = Mathf.Abs(bonusrotation);
 						
 						
 						if(rotmomentumy>0 && prevrotation<=0) {

@@ -125,10 +125,9 @@ public class CreateProceduralRoad : MonoBehaviour
 		competitor.transform.position = target.position;
 		competitor.transform.rotation = target.rotation;
 		
-		Vector3 tt;
 		// The spawn point is the midpoint of the two road vertices at this index, raised 2 units
 		// so the object does not start inside the road.
-		tt = vertices[(insertend+1)*(SEGMENT_COUNT-1)*4];
+		Vector3 tt = vertices[(insertend+1)*(SEGMENT_COUNT-1)*4];
 		eofR = vertices[(insertend+1)*(SEGMENT_COUNT-1)*4+2];
 		competitor.transform.Rotate(new Vector3(0,220,0));
 		competitor.transform.position = (tt+eofR)/2;
@@ -148,8 +147,7 @@ public class CreateProceduralRoad : MonoBehaviour
 		competitor.transform.position = target.position;
 		competitor.transform.rotation = target.rotation;
 		
-		Vector3 tt;
-		tt = vertices[(insertend+1)*(SEGMENT_COUNT-1)*4];
+		Vector3 tt = vertices[(insertend+1)*(SEGMENT_COUNT-1)*4];
 		eofR = vertices[(insertend+1)*(SEGMENT_COUNT-1)*4+2];
 		competitor.transform.Rotate(new Vector3(0,220,0));
 		competitor.transform.position = (tt+eofR)/2;
@@ -794,8 +792,7 @@ public class CreateProceduralRoad : MonoBehaviour
 			ind = utr * TERRAIN_WIDTH + side + dir * ((SEGMENT_COUNT+1)*TERRAIN_WIDTH) + insertend*(SEGMENT_COUNT+1)*TERRAIN_WIDTH*2*2 / 2;
 			
 			c = terrainvertices[ind];
-			float scalex;
-			scalex = Random.value*3.0f+0.8f;
+			float scalex = Random.value*3.0f+0.8f;
 			if (onlyPlace == 0)
 			{
 				myTree.transform.position = c;
@@ -1204,8 +1201,7 @@ public class CreateProceduralRoad : MonoBehaviour
 					break;
 			}
 		}
-		int startIndex = indexAtPos;
-		return startIndex;
+		return indexAtPos;
 	}
 	
 	public bool checkWhichRoadPointIsClosest()
@@ -1342,7 +1338,6 @@ public class CreateProceduralRoad : MonoBehaviour
 	// Update is called once per frame
 	public void Update()
 	{
-		int et = 0;
 		if (updateState == 1)
 			StartCoroutine(ShowNewScore());
 		
@@ -1389,7 +1384,7 @@ public class CreateProceduralRoad : MonoBehaviour
 				
 				finished = 0;
 				CarControleScript.timerTest = 0;
-				fellDown = et;
+				fellDown = 0;
 				((CarControleScript)target.GetComponent(typeof(CarControleScript))).carDamage = 0;
 				Time.timeScale = 1;
 				startedforPause = 0;

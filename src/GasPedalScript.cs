@@ -35,51 +35,27 @@ public class GasPedalScript : MonoBehaviour {
     // GUITexture positions are viewport fractions from 0 to 1, bottom-left origin.
     if (gameObject.name == "GasPedal")
     {
-      {
-        float tempn = 0;
-        Vector3 positionn = transform.position; positionn.x = tempn; transform.position = positionn;
-      }
-      {
-        float tempp = 0.35f;
-        Vector3 positionp = transform.position; positionp.y = tempp; transform.position = positionp;
-      }
+      Vector3 position = transform.position; position.x = 0; transform.position = position;
+      position = transform.position; position.y = 0.35f; transform.position = position;
         
     }
     if (gameObject.name == "RightPedal")
     {
-      {
-        float tempa = 0.85f;
-        Vector3 positiona = transform.position; positiona.x = tempa; transform.position = positiona;
-      }
-      {
-        float tempb = 0.05f;
-        Vector3 positionb = transform.position; positionb.y = tempb; transform.position = positionb;
-      }
+      Vector3 position = transform.position; position.x = 0.85f; transform.position = position;
+      position = transform.position; position.y = 0.05f; transform.position = position;
     }
     
     if (gameObject.name == "LeftPedal")
     {
-      {
-        float tempc = 0.6f;
-        Vector3 positionc = transform.position; positionc.x = tempc; transform.position = positionc;
-      }
-      {
-        float tempd = 0.05f;
-        Vector3 positiond = transform.position; positiond.y = tempd; transform.position = positiond;
-      }
+      Vector3 position = transform.position; position.x = 0.6f; transform.position = position;
+      position = transform.position; position.y = 0.05f; transform.position = position;
     }
     
     
     if (gameObject.name == "OpenMenu")
     {
-      {
-        float tempe = 0.85f;
-        Vector3 positione = transform.position; positione.x = tempe; transform.position = positione;
-      }
-      {
-        float tempf = 0.85f;
-        Vector3 positionf = transform.position; positionf.y = tempf; transform.position = positionf;
-      }
+      Vector3 position = transform.position; position.x = 0.85f; transform.position = position;
+      position = transform.position; position.y = 0.85f; transform.position = position;
     }
     
     // With zero scale, the size comes only from pixelInset in pixels.
@@ -189,7 +165,6 @@ public class GasPedalScript : MonoBehaviour {
     touchState = TouchState.Idle;
     for (int i = 0; i < Input.touchCount; i++) {
       Touch touch = Input.GetTouch(i);
-      Vector2 touchPosition = touch.position;
       if (button.HitTest(touch.position)) {
       	if (fingerLatched) 
         {

@@ -15,10 +15,8 @@ public class LadylifterScript : MonoBehaviour
 
     public virtual void Update()
     {
-        // ah is always true, so each comparison only tests whether isKinematic is true.
-        var ah = true;
         if ((gameObject.transform.name) == "LadyLifter2(Clone)") {
-            if (transform.rigidbody.isKinematic == (ah)) {
+            if (transform.rigidbody.isKinematic) {
                 gameObject.transform.LookAt(targetObj.transform);
             }
 
@@ -30,14 +28,14 @@ public class LadylifterScript : MonoBehaviour
                     // Walking is only set to 1 in the else branch below. The pickup therefore
                     // completes on a later frame, after the walk has started and she is within 2
                     // units.
-                    if ((animator1.GetInteger("Walking") == 1) && (gameObject.rigidbody.isKinematic == (ah)) && (!(Vector3.Distance(transform.position, targetObj.transform.position) >= 2f))) {
+                    if ((animator1.GetInteger("Walking") == 1) && gameObject.rigidbody.isKinematic && (!(Vector3.Distance(transform.position, targetObj.transform.position) >= 2f))) {
                         Destroy(gameObject);
                         Time.timeScale = 1f;
                         ScoreFlash.Instance.PushLocal("Hitchhiker ride +25");
                         targetObj.GetComponent<CarControleScript>().goldCoins += 25;
                         return;
                     } else {
-                        if (gameObject.rigidbody.isKinematic == (ah)) {
+                        if (gameObject.rigidbody.isKinematic) {
                             var boxCollider1 = gameObject.GetComponent("BoxCollider") as BoxCollider;
                             boxCollider1.enabled = false;
                             Time.timeScale = 0;
@@ -56,7 +54,7 @@ public class LadylifterScript : MonoBehaviour
             // time.
             prevTime = Time.realtimeSinceStartup;
             if (Input.GetMouseButtonDown(0)) {
-                var hit = new RaycastHit();
+                RaycastHit hit;
                 var ray = Camera.main.ScreenPointToRay(Input.mousePosition);
                 if (Physics.Raycast(ray, out hit)) {
                     if ((hit.transform.name) == "LadyLifter2(Clone)") {

@@ -49,8 +49,7 @@ public class MeshDeformer : MonoBehaviour
             if(!(collision.relativeVelocity.magnitude < minForce))
             {
                 this.sleep = false;
-                Vector3[] verts;
-                verts = this.mesh.vertices;
+                Vector3[] verts = this.mesh.vertices;
                 Matrix4x4 inverseMat = this.transform.worldToLocalMatrix;
                 for (int i = 0; i < verts.Length; i++)
                 {
@@ -77,8 +76,7 @@ public class MeshDeformer : MonoBehaviour
                                 // maxDeform.
                                 if (!((verts[i] - permaVerts[i]).magnitude <= maxDeform))
                                 {
-                                    Vector3 diritnormal;
-                                    diritnormal = (verts[i] - permaVerts[i]).normalized * maxDeform;
+                                    Vector3 diritnormal = (verts[i] - permaVerts[i]).normalized * maxDeform;
                                     verts[i] = permaVerts[i] + diritnormal;
                                     {
                                         // Damage is added only when a vertex hits the clamp, once

@@ -38,14 +38,8 @@ public class OpenShopScript : MonoBehaviour {
     if (gameObject.name == "OpenMenu")
     {
       transform.position = Vector3.zero;
-      {
-        float tempa = 0.85f;
-        Vector3 positiona = transform.position; positiona.x = tempa; transform.position = positiona;
-      }
-      {
-        float tempb = 0.15f;
-        Vector3 positionb = transform.position; positionb.y = tempb; transform.position = positionb;
-      }
+      Vector3 position = transform.position; position.x = 0.85f; transform.position = position;
+      position = transform.position; position.y = 0.15f; transform.position = position;
     }
     
     transform.localScale = Vector3.zero;
@@ -107,7 +101,6 @@ public class OpenShopScript : MonoBehaviour {
     touchState = TouchState.Idle;
     for (int i = 0; i < Input.touchCount; i++) {
       Touch touch = Input.GetTouch(i);
-      Vector2 touchPosition = touch.position;
       if (button.HitTest(touch.position)) {
       	if (fingerLatched) 
         {

@@ -88,11 +88,9 @@ public class RattiScript : MonoBehaviour
 
     public virtual void OnGUI()
     {
-        var roffset = 1000;
-        var rezangle = (float) 0;
         // Four times the steer angle, clamped to ±45 degrees; a steer angle of 15 gives 60, which
         // is clamped to 45.
-        rezangle = targetScript.currentSteerAngle * 4;
+        var rezangle = targetScript.currentSteerAngle * 4;
         if (!(rezangle <= 45)) {
             rezangle = 45;
         }
@@ -104,7 +102,7 @@ public class RattiScript : MonoBehaviour
         // Restoring the saved matrix keeps the rotation from affecting GUI drawn afterwards.
         var savematrix = GUI.matrix;
         GUIUtility.RotateAroundPivot(rezangle, pivot);
-        GUI.depth = roffset;
+        GUI.depth = 1000;
         GUI.DrawTexture(rect, myRotatingTexture);
         GUI.matrix = savematrix;
     }

@@ -112,16 +112,14 @@ public class TextScript : MonoBehaviour
     {
         // GUI.skin.label is ScoreSkin's own label, so its font size is saved here and restored at
         // the end of OnGUI.
-        var size = 0;
         GUI.skin = ScoreSkin;
-        size = ScoreSkin.label.fontSize;
+        var size = ScoreSkin.label.fontSize;
         GUI.skin.label.fontSize = myFontSize;
         if ((gameObject.name) == "ShowCoins") {
             var rect1 = guiText.GetScreenRect();
-            var sizeanth = Screen.height;
             // GUIText screen rects count y from the bottom and GUI rects from the top; this flips
             // y to match.
-            rect1.y = sizeanth - rect1.y - rect1.height;
+            rect1.y = Screen.height - rect1.y - rect1.height;
             rect1.width = 450;
             rect1.height = 200;
             DrawOutline(rect1, ccs.goldCoins.ToString(), ScoreSkin.label, Color.black, Color.yellow, 3f);
@@ -138,8 +136,7 @@ public class TextScript : MonoBehaviour
 
         if ((gameObject.name) == "StatsGuiText") {
             var rect = guiText.GetScreenRect();
-            var sizeanth1 = Screen.height;
-            rect.y = sizeanth1 - rect.y - rect.height;
+            rect.y = Screen.height - rect.y - rect.height;
             rect.width = 300;
             rect.height = 200;
             // Damage back at 0 resets the banner growth for the next crash.

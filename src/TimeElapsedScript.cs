@@ -92,9 +92,8 @@ public class TimeElapsedScript : MonoBehaviour {
         
     Rect rect = GetComponent<GUIText>().GetScreenRect();
     
-    int tempScale = Screen.height;
     // The GUIText rect counts y from the bottom, but GUI.Label counts from the top.
-    rect.y = tempScale - rect.y - rect.height;
+    rect.y = Screen.height - rect.y - rect.height;
     
     rect.width = 300;
     rect.height = 200;
