@@ -73,10 +73,10 @@ public class CarCameraScript : MonoBehaviour {
 		int returnValueOfClosestPoint = RoadScript.checkWhichRoadPointIsClosestandReturn();
 		// The index is multiplied by four, so only the first of each group of four vertices is
 		// read for the nearest road point.
-		Vector3 temp = RoadScript.vertices[returnValueOfClosestPoint*4];
+		Vector3 roadPoint = RoadScript.vertices[returnValueOfClosestPoint*4];
 		// If the camera would sink more than 3 units below that vertex, it keeps the last accepted
 		// height; prevHeight changes only when a height is accepted.
-		if(currentHeight < temp.y-3f)
+		if(currentHeight < roadPoint.y-3f)
 		{
 			transform.position = new Vector3(transform.position.x, prevHeight, transform.position.z);
 		}else{
@@ -91,16 +91,16 @@ public class CarCameraScript : MonoBehaviour {
 	void FixedUpdate()
 	{
 
-		Vector3 temp = car.InverseTransformDirection(car.rigidbody.velocity);
+		Vector3 localVelocity = car.InverseTransformDirection(car.rigidbody.velocity);
 		
 		// Local x velocity picks which side of the car the camera trails; the -0.5 threshold keeps
 		// small reverse drift from flipping it.
-		if(temp.x>=-.5f) {
+		if(localVelocity.x>=-.5f) {
 			rotationVector.y = car.eulerAngles.y+90;
 		}else{
 			rotationVector.y = car.eulerAngles.y+270;
 		}
-		temp1 = temp;
+		temp1 = localVelocity;
 		float zoom = car.rigidbody.velocity.magnitude;
 		// Example: 10 + 20 speed * 0.5 * 0.02 step = 10.2 degrees.
 		camera.fieldOfView = defaultFOV+zoom*zoomRatio*Time.deltaTime;

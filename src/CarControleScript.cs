@@ -564,34 +564,34 @@ public class CarControleScript : MonoBehaviour
 						
 						
 											
-						var testtemp = Mathf.Abs(bonusrotation);
+						var absBonusRotation = Mathf.Abs(bonusrotation);
 						
 						
 						if(rotmomentumy>0 && prevrotation<=0) {
 							
 							
 							
-							if(testtemp>lockrotation)
+							if(absBonusRotation>lockrotation)
 							{
 								
-								if(testtemp<180) {
+								if(absBonusRotation<180) {
 									lockrotation = 0;
 									
 									
-								} else if(testtemp<360) {
+								} else if(absBonusRotation<360) {
 									lockrotation = 180;
 									
 									
 									
-								} else if(testtemp<540) {
+								} else if(absBonusRotation<540) {
 									lockrotation = 360;
 									
 									
-								} else if(testtemp<720) {
+								} else if(absBonusRotation<720) {
 									lockrotation = 540;
 									
 									
-								} else if(testtemp<900) {
+								} else if(absBonusRotation<900) {
 									lockrotation = 720;
 								}
 								
@@ -607,27 +607,27 @@ public class CarControleScript : MonoBehaviour
 						if(rotmomentumy<0 && prevrotation>=0){
 						
 							
-							if(testtemp>lockrotation)
+							if(absBonusRotation>lockrotation)
 							{
 								
-								if(testtemp<180) {
+								if(absBonusRotation<180) {
 									lockrotation = 0;
 									
 									
-								} else if(testtemp<360) {
+								} else if(absBonusRotation<360) {
 									lockrotation = 180;
 									
 									
 									
-								} else if(testtemp<540) {
+								} else if(absBonusRotation<540) {
 									lockrotation = 360;
 									
 									
-								} else if(testtemp<720) {
+								} else if(absBonusRotation<720) {
 									lockrotation = 540;
 									
 									
-								} else if(testtemp<900) {
+								} else if(absBonusRotation<900) {
 									lockrotation = 720;
 								}
 								
@@ -874,16 +874,16 @@ public class CarControleScript : MonoBehaviour
 	
 	
 	public virtual bool areWeOppositevsPoint(){
- 		var flow1 = RoadScript.checkWhichRoadPointIsClosestandReturn() ;
+ 		var current = RoadScript.checkWhichRoadPointIsClosestandReturn() ;
  		
- 		var flowmn = flow1+1;
+ 		var next = current+1;
  		
- 		if(flowmn == RoadScript.SEGMENT_COUNT*2)
- 			flowmn = 0;
+ 		if(next == RoadScript.SEGMENT_COUNT*2)
+ 			next = 0;
  		
- 		var vertex=RoadScript.vertices[flow1*4];
+ 		var vertex=RoadScript.vertices[current*4];
  		
- 		var vertex2=RoadScript.vertices[flowmn*4];
+ 		var vertex2=RoadScript.vertices[next*4];
  		
  		var vertex3=vertex2-vertex;
  		
@@ -993,9 +993,9 @@ public class CarControleScript : MonoBehaviour
  			
  		}else{
  			
- 			var passedTimeFromLastUp2=Time.time - lastTimeonRoad;
+ 			var passedTimeFromLastOnRoad=Time.time - lastTimeonRoad;
  			
- 			if(passedTimeFromLastUp2>0.2f)
+ 			if(passedTimeFromLastOnRoad>0.2f)
  				raiseToTrack();
  			
  		}

@@ -163,7 +163,7 @@ public class CreateProceduralRoad : MonoBehaviour
 	{
 		// A high jump is set 2 units further in on x and z and 5 units higher.
 		GameObject c = Instantiate(Resources.Load("Jump_prefab"),new Vector3(l1.x-right.x/1.4f-(highJump == 0 ? 0:2),l1.y+5.0f+(highJump == 0 ? 0:5),l1.z-right.z/1.4f-(highJump == 0 ? 0:2)),Quaternion.identity) as GameObject;
-		Transform nhiho = c.transform.GetChild(2);
+		Transform tiltedChild = c.transform.GetChild(2);
 		
 		// rad is in [0, 1.25). It raises the ramp's height scale by up to about 0.94 and tilts
 		// child 2 by up to about 10°.
@@ -172,7 +172,7 @@ public class CreateProceduralRoad : MonoBehaviour
 		c.transform.localScale = c.transform.localScale + new Vector3(0,0.75f*rad,0);
 		c.transform.rotation = Quaternion.FromToRotation (Vector3.right, dirv2 - dirv1);
 
-		nhiho.Rotate(0,0,7.98f*rad);
+		tiltedChild.Rotate(0,0,7.98f*rad);
 		c.tag = "rock";
 	}
 	
@@ -1234,28 +1234,28 @@ public class CreateProceduralRoad : MonoBehaviour
 	
 	public void clearRocksEtc()
 	{
-		GameObject[] houses = GameObject.FindGameObjectsWithTag("rock");
+		GameObject[] items = GameObject.FindGameObjectsWithTag("rock");
 		
-		for (int i=0; i < houses.Length; i++)
+		for (int i=0; i < items.Length; i++)
 		{
 			// This mask includes every layer except layer 9. Rocks with nothing below them within
 			// 500 units, and coins with nothing within 5, are destroyed. This removes items whose
 			// road patch has been overwritten.
 			LayerMask maskLayer = -1-(1<<9);
 			
-			if (!Physics.Raycast(houses[i].transform.position, Vector3.down, 500,maskLayer))
-				Destroy(houses[i]);
+			if (!Physics.Raycast(items[i].transform.position, Vector3.down, 500,maskLayer))
+				Destroy(items[i]);
 		}
 		
-		houses = GameObject.FindGameObjectsWithTag("coin");
-		myrocks = houses;
-		for (int i=0; i < houses.Length; i++)
+		items = GameObject.FindGameObjectsWithTag("coin");
+		myrocks = items;
+		for (int i=0; i < items.Length; i++)
 		{
 			LayerMask maskLayer = -1-(1<<9);
 			RaycastHit hit = new RaycastHit();
 			
-			if (!Physics.Raycast(houses[i].transform.position, Vector3.down, out hit, 5,maskLayer))
-					Destroy(houses[i]);
+			if (!Physics.Raycast(items[i].transform.position, Vector3.down, out hit, 5,maskLayer))
+					Destroy(items[i]);
 		}
 	}
 	 
@@ -1424,31 +1424,30 @@ public class CreateProceduralRoad : MonoBehaviour
 					if (a) Destroy(a);
 					
 				
-					GameObject[] munspirtut;
-					munspirtut = GameObject.FindGameObjectsWithTag("smoke");
+					GameObject[] tagged = GameObject.FindGameObjectsWithTag("smoke");
 					
-					for(int iga = 0;iga < munspirtut.Length;iga++)
-					Destroy(munspirtut[iga]);
+					for(int i = 0;i < tagged.Length;i++)
+					Destroy(tagged[i]);
 
-					munspirtut = GameObject.FindGameObjectsWithTag("coin");
+					tagged = GameObject.FindGameObjectsWithTag("coin");
 					
-					for(int iga2 = 0;iga2 < munspirtut.Length;iga2++)
-					Destroy(munspirtut[iga2]);
+					for(int i = 0;i < tagged.Length;i++)
+					Destroy(tagged[i]);
 					
-					munspirtut = GameObject.FindGameObjectsWithTag("rock");
+					tagged = GameObject.FindGameObjectsWithTag("rock");
 					
-					for(int iga3 = 0;iga3 < munspirtut.Length;iga3++)
-					Destroy(munspirtut[iga3]);
+					for(int i = 0;i < tagged.Length;i++)
+					Destroy(tagged[i]);
 					
-					munspirtut = GameObject.FindGameObjectsWithTag("lifter");
+					tagged = GameObject.FindGameObjectsWithTag("lifter");
 					
-					for(int iga17 = 0;iga17 < munspirtut.Length;iga17++)
-					Destroy(munspirtut[iga17]);
+					for(int i = 0;i < tagged.Length;i++)
+					Destroy(tagged[i]);
 					
-					munspirtut = GameObject.FindGameObjectsWithTag("goalline");
+					tagged = GameObject.FindGameObjectsWithTag("goalline");
 					
-					for(int iga16 = 0;iga16 < munspirtut.Length;iga16++)
-					Destroy(munspirtut[iga16]);
+					for(int i = 0;i < tagged.Length;i++)
+					Destroy(tagged[i]);
 					
 					gameObject.transform.position = Vector3.zero;
 					myTerrain.transform.position = Vector3.zero;

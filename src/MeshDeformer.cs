@@ -76,14 +76,14 @@ public class MeshDeformer : MonoBehaviour
                                 // maxDeform.
                                 if (!((verts[i] - permaVerts[i]).magnitude <= maxDeform))
                                 {
-                                    Vector3 diritnormal = (verts[i] - permaVerts[i]).normalized * maxDeform;
-                                    verts[i] = permaVerts[i] + diritnormal;
+                                    Vector3 clampedOffset = (verts[i] - permaVerts[i]).normalized * maxDeform;
+                                    verts[i] = permaVerts[i] + clampedOffset;
                                     {
                                         // Damage is added only when a vertex hits the clamp, once
                                         // per vertex per contact. Each add is 0.3*5 = 1.5 before
                                         // the int cast truncates the sum.
                                         if (this.hitamountprevHitCollider < 75)
-                                            playerTransform.GetComponent<CarControleScript>().carDamage = (int)(playerTransform.GetComponent<CarControleScript>().carDamage + diritnormal.magnitude * 5);
+                                            playerTransform.GetComponent<CarControleScript>().carDamage = (int)(playerTransform.GetComponent<CarControleScript>().carDamage + clampedOffset.magnitude * 5);
                                         // The counter tracks clamp events from the same collider
                                         // in a row. After 75, that collider adds no more damage
                                         // until a different collider clamps a vertex.

@@ -48,13 +48,13 @@ public class NextLevel : MonoBehaviour
     public virtual void ResizeGUITexture(float widthScale, float heightScale)
     {
         if (guiTexture) {
-            var mtmp = guiTexture.pixelInset;
-            mtmp.width = mtmp.width * widthScale;
-            mtmp.height = mtmp.height * heightScale;
+            var inset = guiTexture.pixelInset;
+            inset.width = inset.width * widthScale;
+            inset.height = inset.height * heightScale;
             // Re-centres the inset on the object's position after resizing.
-            mtmp.x = -mtmp.width / 2f;
-            mtmp.y = -mtmp.height / 2f;
-            guiTexture.pixelInset = mtmp;
+            inset.x = -inset.width / 2f;
+            inset.y = -inset.height / 2f;
+            guiTexture.pixelInset = inset;
         }
     }
 
@@ -64,11 +64,11 @@ public class NextLevel : MonoBehaviour
         // mytexture is only assigned for ScoreTexture. The name test must stay first so the &&
         // skips the access on other objects.
         if ((gameObject.name) == "ScoreTexture" && mytexture.enabled) {
-            var Rect1 = mytexture.GetScreenRect();
+            var textureRect = mytexture.GetScreenRect();
             GUI.backgroundColor = Color.clear;
             // 253.2 is half of the 506.4 width, which centres the button horizontally on the
             // texture.
-            if (GUI.Button(new Rect((Rect1.x + ((Rect1.width) / 2)) - 253.2f, (Rect1.y + Rect1.height) - 250, 506.4f, 169.2f), textureButton)) {
+            if (GUI.Button(new Rect((textureRect.x + ((textureRect.width) / 2)) - 253.2f, (textureRect.y + textureRect.height) - 250, 506.4f, 169.2f), textureButton)) {
                 Debug.Log("button pressed to get more coins!");
                 if (AdColony.IsVideoAvailable("YOUR_ADCOLONY_ZONE_ID")) {
                     Debug.Log("Play AdColony Video");

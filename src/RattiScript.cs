@@ -90,18 +90,18 @@ public class RattiScript : MonoBehaviour
     {
         // Four times the steer angle, clamped to ±45 degrees; a steer angle of 15 gives 60, which
         // is clamped to 45.
-        var rezangle = targetScript.currentSteerAngle * 4;
-        if (!(rezangle <= 45)) {
-            rezangle = 45;
+        var angle = targetScript.currentSteerAngle * 4;
+        if (!(angle <= 45)) {
+            angle = 45;
         }
 
-        if (!(rezangle >= -45)) {
-            rezangle = -45;
+        if (!(angle >= -45)) {
+            angle = -45;
         }
 
         // Restoring the saved matrix keeps the rotation from affecting GUI drawn afterwards.
         var savematrix = GUI.matrix;
-        GUIUtility.RotateAroundPivot(rezangle, pivot);
+        GUIUtility.RotateAroundPivot(angle, pivot);
         GUI.depth = 1000;
         GUI.DrawTexture(rect, myRotatingTexture);
         GUI.matrix = savematrix;
@@ -113,12 +113,12 @@ public class RattiScript : MonoBehaviour
 
     public virtual void ResizeGUITexture(float widthScale, float heightScale)
     {
-        var mtmp = guiTexture.pixelInset;
-        mtmp.width = mtmp.width * widthScale;
-        mtmp.height = mtmp.height * heightScale;
-        mtmp.x = -mtmp.width / 2f;
-        mtmp.y = -mtmp.height / 2f;
-        guiTexture.pixelInset = mtmp;
+        var inset = guiTexture.pixelInset;
+        inset.width = inset.width * widthScale;
+        inset.height = inset.height * heightScale;
+        inset.x = -inset.width / 2f;
+        inset.y = -inset.height / 2f;
+        guiTexture.pixelInset = inset;
     }
 
     public virtual void ScaleImage()

@@ -66,12 +66,12 @@ public class TextScript : MonoBehaviour
     public virtual void ResizeGUITexture(float widthScale, float heightScale)
     {
         if (guiTexture) {
-            var mtmp = guiTexture.pixelInset;
-            mtmp.width = mtmp.width * widthScale;
-            mtmp.height = mtmp.height * heightScale;
-            mtmp.x = -mtmp.width / 2f;
-            mtmp.y = -mtmp.height / 2f;
-            guiTexture.pixelInset = mtmp;
+            var inset = guiTexture.pixelInset;
+            inset.width = inset.width * widthScale;
+            inset.height = inset.height * heightScale;
+            inset.x = -inset.width / 2f;
+            inset.y = -inset.height / 2f;
+            guiTexture.pixelInset = inset;
         }
     }
 

@@ -98,15 +98,15 @@ public class TimeElapsedScript : MonoBehaviour {
     rect.width = 300;
     rect.height = 200;
            
-    string tempstring2;
+    string bestTimeText;
     
     // 10000000 marks that no best time exists yet.
     if(CarControleScript.bestTime == 10000000)
-      tempstring2 = "n.a";
+      bestTimeText = "n.a";
     else
-      tempstring2 = CarControleScript.bestTime.ToString("#.00");
+      bestTimeText = CarControleScript.bestTime.ToString("#.00");
     
-    DrawOutline(rect, playerTransform.GetComponent<CarControleScript>().elapsedTime.ToString("#.00") + "/" + tempstring2 , ScoreSkin.label, Color.black, Color.yellow, 3);
+    DrawOutline(rect, playerTransform.GetComponent<CarControleScript>().elapsedTime.ToString("#.00") + "/" + bestTimeText , ScoreSkin.label, Color.black, Color.yellow, 3);
 
     GUI.skin.label.fontSize = (int)(myFontSize * 0.8f);
     
