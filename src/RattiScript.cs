@@ -70,11 +70,11 @@ public class RattiScript : MonoBehaviour
         size.x = origrect.width;
         size.y = origrect.height;
         xsize = (size.x / 1114f) * Screen.width;
-        ysize = (size.y / 696f) * Screen.height;
+        ysize = (size.y / virtualHeight) * Screen.height;
         origrect.x = (Screen.width / 2) - (xsize / 3f);
         origrect.y = (-0.15517241f) * Screen.height;
         origrect.width = (xsize / 1114f) * Screen.width;
-        origrect.height = (ysize / 696f) * Screen.height;
+        origrect.height = (ysize / virtualHeight) * Screen.height;
         pos = new Vector2(origrect.x, origrect.y);
         // The top edge ends near 82% of screen height. On a 600 px screen that is -93.1 + 600 -
         // 12.9, about 494.
